@@ -59,8 +59,8 @@ namespace RMSPaymentAddin
                 }
                 else
                     sComments.Add(tempComment.Substring(0, tagLinePos));
-                // Skips two characters, which assumes the separator is "\r\n".
-                tempComment = tempComment.Substring(tagLinePos + 2);
+                // Skips the separator, which is "\r\n" on Windows and "\n" under Mono.
+                tempComment = tempComment.Substring(tagLinePos + Environment.NewLine.Length);
             }
             return sComments;
         }

@@ -67,6 +67,14 @@ namespace RMSPaymentAddin
                 MessageBox.Show("The Payment Add-in is not licensed. Add-in must be licensed prior to use.", PaymentBridge.AddinName);
                 return;
             }
+            ForcePost();
+        }
+
+        /// <summary>
+        /// The work behind the licence check.
+        /// </summary>
+        internal void ForcePost()
+        {
             // Case-insensitive, so "True" and "TRUE" also enforce admin rights.
             if (qs.GetSetting("Admin Required").ToLower() == "true")
             {
@@ -210,7 +218,14 @@ namespace RMSPaymentAddin
                 MessageBox.Show("The Payment Add-in is not licensed. Add-in must be licensed prior to use.", PaymentBridge.AddinName);
                 return;
             }
+            CloseBatch();
+        }
 
+        /// <summary>
+        /// The work behind the licence check.
+        /// </summary>
+        internal void CloseBatch()
+        {
             Cursor.Current = Cursors.WaitCursor;
             panel1.Visible = true;
             this.Refresh();
@@ -515,7 +530,14 @@ namespace RMSPaymentAddin
                 MessageBox.Show("The Payment Add-in is not licensed. Add-in must be licensed prior to use.", PaymentBridge.AddinName);
                 return;
             }
+            Reprint();
+        }
 
+        /// <summary>
+        /// The work behind the licence check.
+        /// </summary>
+        internal void Reprint()
+        {
             // Get last receipt command
             Cursor.Current = Cursors.WaitCursor;
             panel1.Visible = true;

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs forms on one UI thread while a WinForms timer answers the windows they open: the n-th
+    /// window to appear goes to the n-th handler, and windows beyond the handlers are closed.
+    /// </summary>
+    public static class Ui
+    {
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+
+        static Ui()
+        {
+            Thread thread = new Thread(() => { foreach (Action a in work.GetConsumingEnumerable()) a(); });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Returns each window that appeared as "Type: caption: message".
+        /// </summary>
+        public static List<string> Drive(Action run, params Action<Form>[] handlers)
+        {
+            List<string> windows = new List<string>();
+            Exception error = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            work.Add(() =>
+            {
+                HashSet<Form> known = new HashSet<Form>();
+                int next = 0;
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !known.Contains(f));
+                    if (form == null)
+                        return;
+                    known.Add(form);
+                    windows.Add(Describe(form));
+                    if (next < handlers.Length)
+                        handlers[next++](form);
+                    else
+                        form.Close();
+                };
+                timer.Start();
+                try
+                {
+                    run();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                finally
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                    done.Set();
+                }
+            });
+            if (!done.Wait(TimeSpan.FromSeconds(90)))
+                throw new TimeoutException("Still running; windows: " + string.Join(" / ", windows));
+            if (error != null)
+                throw new Exception("Failed; windows: " + string.Join(" / ", windows), error);
+            return windows;
+        }
+
+        static string Describe(Form form)
+        {
+            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return form.GetType().Name + ": " + form.Text + (message != null ? ": " + message.GetValue(form) : "");
+        }
+
+        public static T Get<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static void Click(Form form, string button)
+        {
+            Get<Button>(form, button).PerformClick();
+        }
+
+        public static readonly Action<Form> Ok = f => f.DialogResult = DialogResult.OK;
+        public static readonly Action<Form> Yes = f => f.DialogResult = DialogResult.Yes;
+        public static readonly Action<Form> No = f => f.DialogResult = DialogResult.No;
+    }
+}
