@@ -42,6 +42,23 @@ namespace Tests
         }
 
         /// <summary>
+        /// Runs action with Givex.txt beside the add-in.
+        /// </summary>
+        public static void WithGivexTxt(Action action)
+        {
+            string givex = Path.Combine(Path.GetDirectoryName(typeof(RMSPaymentAddin.PaymentBridge).Assembly.Location), "Givex.txt");
+            File.WriteAllText(givex, "");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                File.Delete(givex);
+            }
+        }
+
+        /// <summary>
         /// What the host's printers and console print while action runs.
         /// </summary>
         public static string Printed(Action action)

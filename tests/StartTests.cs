@@ -1,4 +1,3 @@
-using System.IO;
 using System.Windows.Forms;
 using RMSPaymentAddin;
 using Xunit;
@@ -21,16 +20,7 @@ namespace Tests
             Assert.Empty(session.Query("SELECT ID FROM CustomButtons WHERE Command = 'RMSPaymentAddin.GivexButton'"));
             Assert.Single(session.Query("SELECT name FROM sqlite_master WHERE name = 'DRALEVOFailedTransactions'"));
 
-            string givex = Path.Combine(Path.GetDirectoryName(typeof(StartPOS).Assembly.Location), "Givex.txt");
-            File.WriteAllText(givex, "");
-            try
-            {
-                windows = Ui.Drive(() => new StartPOS().Process(session), Ui.Ok, Ui.Ok);
-            }
-            finally
-            {
-                File.Delete(givex);
-            }
+            Host.WithGivexTxt(() => windows = Ui.Drive(() => new StartPOS().Process(session), Ui.Ok, Ui.Ok));
             Assert.Equal(2, windows.Count);
             Assert.Single(session.Query("SELECT ID FROM CustomButtons WHERE Command = 'RMSPaymentAddin.PaymentBridge'"));
             Assert.Equal(2, (int)session.Query("SELECT Number FROM CustomButtons WHERE Command = 'RMSPaymentAddin.GivexButton'")[0][0]);

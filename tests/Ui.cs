@@ -44,10 +44,10 @@ namespace Tests
                         return;
                     known.Add(form);
                     windows.Add(Describe(form));
-                    if (next < handlers.Length)
-                        handlers[next++](form);
-                    else
-                        form.Close();
+                    // Run from the message loop, not inside the tick: Mono doesn't fire a timer
+                    // again while its tick runs, and a handler may open a modal dialog.
+                    Action<Form> handler = next < handlers.Length ? handlers[next++] : f => f.Close();
+                    form.BeginInvoke(handler, form);
                 };
                 timer.Start();
                 try
