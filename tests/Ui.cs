@@ -88,6 +88,15 @@ namespace Tests
             Get<Button>(form, button).PerformClick();
         }
 
+        /// <summary>
+        /// Closes a form that a click left open.
+        /// </summary>
+        public static void Close(Form form)
+        {
+            if (form.Visible)
+                form.Close();
+        }
+
         public static readonly Action<Form> Ok = f => f.DialogResult = DialogResult.OK;
         public static readonly Action<Form> Yes = f => f.DialogResult = DialogResult.Yes;
         public static readonly Action<Form> No = f => f.DialogResult = DialogResult.No;
