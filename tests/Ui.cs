@@ -10,7 +10,7 @@ namespace Tests
 {
     /// <summary>
     /// Runs forms on one UI thread while a WinForms timer answers the windows they open: the n-th
-    /// window to appear goes to the n-th handler, and windows beyond the handlers are closed.
+    /// window to appear goes to the n-th handler; after the last handler, windows are closed.
     /// </summary>
     public static class Ui
     {
@@ -39,9 +39,15 @@ namespace Tests
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
                 timer.Tick += (s, e) =>
                 {
-                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !known.Contains(f));
+                    List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                    Form form = open.FirstOrDefault(f => !known.Contains(f));
                     if (form == null)
+                    {
+                        // Once every handler has had its window, what is still open is closed.
+                        if (next == handlers.Length && open.Count > 0)
+                            open.Last().BeginInvoke(new Action(open.Last().Close));
                         return;
+                    }
                     known.Add(form);
                     windows.Add(Describe(form));
                     // Run from the message loop, not inside the tick: Mono doesn't fire a timer

@@ -34,7 +34,7 @@ namespace PinPad
         {
             this.card = card;
             this.limit = limit;
-            XElement doc = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IngenicoPinpad.xml"));
+            XElement doc = XElement.Load(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "IngenicoPinpad.xml"));
             foreach (XElement f in doc.Element("Fields").Elements())
                 fields[(string)f.Attribute("name")] = (string)f.Attribute("code");
             foreach (XElement t in doc.Elements("Table"))
@@ -177,7 +177,7 @@ namespace PinPad
         {
             r["Transaction Status"] = tables["TransactionStatus"][status];
             r["Host Response Text"] = text;
-            string response = r["Transaction Type"] + string.Concat(r.Where(kv => kv.Key != "Transaction Type").Select(kv => FS + fields[kv.Key] + kv.Value));
+            string response = r["Transaction Type"] + string.Concat(r.Select(kv => FS + fields[kv.Key] + kv.Value));
             string type = Name("TransactionType", r["Transaction Type"]);
             if (type != "Settlement" && type != "Reprint Receipt")
                 lastResponse = response;
