@@ -11,6 +11,7 @@ namespace Tests
     /// <summary>
     /// Runs forms on one UI thread while a WinForms timer answers the windows they open: the n-th
     /// window to appear goes to the n-th handler; after the last handler, windows are closed.
+    /// Forms are made inside run: Mono answers a BackgroundWorker on the thread of the first form.
     /// </summary>
     public static class Ui
     {
@@ -39,7 +40,8 @@ namespace Tests
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
                 timer.Tick += (s, e) =>
                 {
-                    List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                    // SwipeCardFrm closes itself when the PIN pad answers, often before a tick.
+                    List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !(f is RMSPaymentAddin.SwipeCardFrm)).ToList();
                     Form form = open.FirstOrDefault(f => !known.Contains(f));
                     if (form == null)
                     {
@@ -50,10 +52,12 @@ namespace Tests
                     }
                     known.Add(form);
                     windows.Add(Describe(form));
-                    // Run from the message loop, not inside the tick: Mono doesn't fire a timer
-                    // again while its tick runs, and a handler may open a modal dialog.
+                    // Run from a timer of its own: Mono doesn't fire a timer again while its tick
+                    // runs, and a handler may open a modal dialog.
                     Action<Form> handler = next < handlers.Length ? handlers[next++] : f => f.Close();
-                    form.BeginInvoke(handler, form);
+                    System.Windows.Forms.Timer once = new System.Windows.Forms.Timer { Interval = 1 };
+                    once.Tick += (s2, e2) => { once.Stop(); handler(form); once.Dispose(); };
+                    once.Start();
                 };
                 timer.Start();
                 try
