@@ -40,6 +40,8 @@ namespace Tests
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
                 timer.Tick += (s, e) =>
                 {
+                    // A dialog shown again counts as a new window.
+                    known.RemoveWhere(f => !f.Visible);
                     // SwipeCardFrm closes itself when the PIN pad answers, often before a tick.
                     List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !(f is RMSPaymentAddin.SwipeCardFrm)).ToList();
                     Form form = open.FirstOrDefault(f => !known.Contains(f));
