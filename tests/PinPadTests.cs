@@ -76,6 +76,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ReadXML_WithoutTheDefinitionFile_SaysSoAndFails()
+        {
+            QSSession qs = Host.WithPinPad(Host.NewSession());
+            string xml = Path.Combine(Path.GetDirectoryName(typeof(IngenicoPinpad).Assembly.Location), "IngenicoPinpad.xml");
+            File.Move(xml, xml + ".away");
+            try
+            {
+                bool read = true;
+                var windows = Ui.Drive(() => read = new IngenicoPinpad(qs).ReadXML(), Ui.Ok);
+                Assert.False(read);
+                Assert.Contains("Unable to read the PIN Pad definition file", windows[0]);
+            }
+            finally
+            {
+                File.Move(xml + ".away", xml);
+            }
+        }
+
+        [Fact]
         public void Receipt_CopiesDiffer_AndHeaderFooterAndWidthSettingsHold()
         {
             QSSession qs = Host.WithPinPad(Host.NewSession());

@@ -328,9 +328,13 @@ namespace RMSPaymentAddin
             StringBuilder sb = new StringBuilder();
             if (qs.GetSetting("Suppress Header") == "false")
             {
+                // The store header as PaymentBridgeFrm.PrintTotals builds it, a line centred each.
                 QSConfiguration config = qs.Configuration;
                 foreach (string s in new string[] { config.storeName, config.storeAddress, config.storeAddress2,
-                    config.storeCity + ", " + config.storeState, config.storeZip, config.storePhone })
+                    config.storeCity + ", " + config.storeState, config.storeCountry, config.storeZip,
+                    config.storePhone != "" ? "Telephone #: " + config.storePhone : "",
+                    config.storeFax != "" ? "Fax #: " + config.storeFax : "",
+                    config.storeEmail != "" ? "Email Address: " + config.storeEmail : "" })
                     if (!String.IsNullOrEmpty(s))
                         sb.Append(Center(s, width));
                 sb.Append(Environment.NewLine);
