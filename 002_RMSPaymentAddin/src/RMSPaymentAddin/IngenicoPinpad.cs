@@ -374,10 +374,15 @@ namespace RMSPaymentAddin
                     varNum = Convert.ToInt32(qs.GetSetting("Session Variable " + copy));
                 }
                 catch { }
-                object existing = qs.GetVariable(varNum);
-                qs.SetVariable(varNum, (existing == null ? "" : existing.ToString()) + sReceipt);
+                AppendToVariable(qs, varNum, sReceipt);
             }
             return sReceipt;
+        }
+
+        internal static void AppendToVariable(QSSession qs, int varNum, string sText)
+        {
+            object existing = qs.GetVariable(varNum);
+            qs.SetVariable(varNum, (existing == null ? "" : existing.ToString()) + sText);
         }
 
         private static string Money(string sCents)

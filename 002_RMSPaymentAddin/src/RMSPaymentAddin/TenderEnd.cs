@@ -224,10 +224,7 @@ namespace RMSPaymentAddin
                         return false;
                     }
                     if (ipp.Response.ECRPrintReceipt && givexVar != 0)
-                    {
-                        object existing = qs.GetVariable(givexVar);
-                        qs.SetVariable(givexVar, (existing == null ? "" : existing.ToString()) + ipp.AppendReceipt(1, false));
-                    }
+                        IngenicoPinpad.AppendToVariable(qs, givexVar, ipp.AppendReceipt(1, false));
                 }
             }
             return true;
