@@ -7,6 +7,11 @@ namespace Tests
 {
     public class ConfigTests
     {
+        public ConfigTests()
+        {
+            Host.Till();
+        }
+
         static void Ethernet(Form f, string ip, string port)
         {
             Ui.Get<RadioButton>(f, "rbEthernet").Checked = true;

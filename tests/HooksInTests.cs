@@ -1,5 +1,3 @@
-using System.Reflection;
-using System.IO;
 using Microsoft.Win32;
 using Xunit;
 
@@ -7,27 +5,19 @@ namespace Tests
 {
     public class HooksInTests
     {
-        static void RunHooksIn(string arguments)
-        {
-            // Mono's registry is cached per process, so the built HooksIn.exe runs in this one.
-            string exe = Path.Combine(Path.GetDirectoryName(typeof(HooksInTests).Assembly.Location), "HooksIn.exe");
-            Assembly.LoadFrom(exe).EntryPoint.Invoke(null, new object[] { arguments.Split(' ') });
-        }
-
         static RegistryKey EmptyHooksKey()
         {
             Registry.LocalMachine.DeleteSubKeyTree(POS.Program.HooksKey, false);
-            RegistryKey hooks = Registry.LocalMachine.CreateSubKey(POS.Program.HooksKey);
-            hooks.SetValue("Count", "0");
-            return hooks;
+            POS.Program.CreateHooksKey();
+            return Registry.LocalMachine.OpenSubKey(POS.Program.HooksKey);
         }
 
         [Fact]
         public void HooksIn_AddsEachHookOnce()
         {
             RegistryKey hooks = EmptyHooksKey();
-            RunHooksIn("Q Givex");
-            RunHooksIn("Q Givex");
+            Host.RunHooksIn("Q Givex");
+            Host.RunHooksIn("Q Givex");
 
             hooks = Registry.LocalMachine.OpenSubKey(POS.Program.HooksKey);
             Assert.Equal("4", hooks.GetValue("Count"));
@@ -47,7 +37,7 @@ namespace Tests
         public void HooksIn_WithoutGivex_AddsNoTenderBegin()
         {
             EmptyHooksKey();
-            RunHooksIn("Q");
+            Host.RunHooksIn("Q");
 
             RegistryKey hooks = Registry.LocalMachine.OpenSubKey(POS.Program.HooksKey);
             Assert.Equal("3", hooks.GetValue("Count"));

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using QSRulesInterface;
 
@@ -17,6 +18,22 @@ namespace Tests
         public static POS.Session NewSession(int registerID = 1, int cashierID = 1)
         {
             return new POS.Session(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db"), registerID, cashierID);
+        }
+
+        /// <summary>
+        /// The registry of a till: the host's Hooks key, then the add-in's keys from HooksIn.
+        /// </summary>
+        public static void Till()
+        {
+            POS.Program.CreateHooksKey();
+            RunHooksIn("Q");
+        }
+
+        public static void RunHooksIn(string arguments)
+        {
+            // Mono's registry is cached per process, so the built HooksIn.exe runs in this one.
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "HooksIn.exe");
+            Assembly.LoadFrom(exe).EntryPoint.Invoke(null, new object[] { arguments.Split(' ') });
         }
 
         public static QSSession Qs(POS.Session session)

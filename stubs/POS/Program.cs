@@ -22,9 +22,7 @@ namespace POS
         [STAThread]
         public static int Main(string[] args)
         {
-            RegistryKey hooks = Registry.LocalMachine.CreateSubKey(HooksKey);
-            if (hooks.GetValue("Count") == null)
-                hooks.SetValue("Count", "0");
+            CreateHooksKey();
 
             Session session = new Session();
             string command = args.Length > 0 ? args[0] : "";
@@ -90,6 +88,16 @@ namespace POS
                 if (text != null && text.ToString() != "")
                     Console.WriteLine(text);
             return true;
+        }
+
+        /// <summary>
+        /// Makes the Hooks key, with no hooks, as the host's installation does.
+        /// </summary>
+        public static void CreateHooksKey()
+        {
+            RegistryKey hooks = Registry.LocalMachine.CreateSubKey(HooksKey);
+            if (hooks.GetValue("Count") == null)
+                hooks.SetValue("Count", "0");
         }
 
         /// <summary>
