@@ -5,21 +5,20 @@ namespace Tests
 {
     public class HooksInTests
     {
-        static RegistryKey EmptyHooksKey()
+        static void EmptyHooksKey()
         {
             Registry.LocalMachine.DeleteSubKeyTree(POS.Program.HooksKey, false);
             POS.Program.CreateHooksKey();
-            return Registry.LocalMachine.OpenSubKey(POS.Program.HooksKey);
         }
 
         [Fact]
         public void HooksIn_AddsEachHookOnce()
         {
-            RegistryKey hooks = EmptyHooksKey();
+            EmptyHooksKey();
             Host.RunHooksIn("Q Givex");
             Host.RunHooksIn("Q Givex");
 
-            hooks = Registry.LocalMachine.OpenSubKey(POS.Program.HooksKey);
+            RegistryKey hooks = Registry.LocalMachine.OpenSubKey(POS.Program.HooksKey);
             Assert.Equal("4", hooks.GetValue("Count"));
             string[,] expected = { { "Tender End", "15", "TenderEnd" }, { "Start POS", "7", "StartPOS" }, { "Print Receipt", "1", "PrintReceipt" }, { "Tender Begin", "2", "TenderBegin" } };
             for (int i = 0; i < 4; i++)
