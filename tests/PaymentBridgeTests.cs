@@ -32,13 +32,6 @@ namespace Tests
             Assert.True(givexEnabled);
         }
 
-        static PaymentBridgeFrm Form(QSSession qs)
-        {
-            PaymentBridgeFrm frm = new PaymentBridgeFrm();
-            frm.qs = qs;
-            return frm;
-        }
-
         [Fact]
         public void GivexSettings_AdminSavesTheVariable_OthersAreRefused()
         {
@@ -47,12 +40,12 @@ namespace Tests
             List<string> windows = null, refused = null;
             Host.WithGivexTxt(() =>
             {
-                windows = Ui.Drive(() => Form(qs).ShowDialog(), f => { Ui.Click(f, "btnGivexCfg"); f.Close(); }, f =>
+                windows = Ui.Drive(() => new PaymentBridgeFrm { qs = qs }.ShowDialog(), f => { Ui.Click(f, "btnGivexCfg"); f.Close(); }, f =>
                 {
                     Ui.Get<NumericUpDown>(f, "nudGivexVar").Value = 3;
                     Ui.Click(f, "btnOK");
                 });
-                refused = Ui.Drive(() => Form(clerk).ShowDialog(), f => { Ui.Click(f, "btnGivexCfg"); f.Close(); }, Ui.Ok);
+                refused = Ui.Drive(() => new PaymentBridgeFrm { qs = clerk }.ShowDialog(), f => { Ui.Click(f, "btnGivexCfg"); f.Close(); }, Ui.Ok);
             });
             Assert.Equal("GivexSettingsFrm: Givex Settings", windows[1]);
             Assert.Equal("3", qs.GetSetting("Givex Session Variable"));
@@ -63,7 +56,7 @@ namespace Tests
         public void SoftwareLicense_StoresTheValues_AndReportsUnlicensedForAWrongCode()
         {
             QSSession qs = Host.Qs(Host.NewSession());
-            var windows = Ui.Drive(() => Form(qs).ShowDialog(), f => { Ui.Click(f, "btnLicense"); f.Close(); }, f =>
+            var windows = Ui.Drive(() => new PaymentBridgeFrm { qs = qs }.ShowDialog(), f => { Ui.Click(f, "btnLicense"); f.Close(); }, f =>
             {
                 Ui.Get<TextBox>(f, "tbMerchantID").Text = "123456";
                 Ui.Get<TextBox>(f, "tbTerminalID").Text = "0001";
@@ -82,7 +75,7 @@ namespace Tests
         {
             QSSession qs = Host.Qs(Host.NewSession(1, 2));
             qs.SetSetting("Admin Required", "true");
-            var windows = Ui.Drive(() => Form(qs).ShowDialog(), f => { Ui.Click(f, "btnLicense"); f.Close(); }, Ui.Ok);
+            var windows = Ui.Drive(() => new PaymentBridgeFrm { qs = qs }.ShowDialog(), f => { Ui.Click(f, "btnLicense"); f.Close(); }, Ui.Ok);
             Assert.Contains("Administrative rights are required.", windows[1]);
             Assert.Equal(2, windows.Count);
         }

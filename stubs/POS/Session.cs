@@ -220,8 +220,21 @@ CREATE TABLE TenderEntry (ID INTEGER PRIMARY KEY AUTOINCREMENT, TransactionNumbe
             return rows;
         }
 
-        // Scans outside literals; depth counts parentheses.
         static int TermEnd(string s, int i)
+        {
+            int end = TopLevel(s, i, j => char.IsWhiteSpace(s[j]));
+            return end < 0 ? s.Length : end;
+        }
+
+        static int TopLevel(string s, string word)
+        {
+            return TopLevel(s, 0, i => string.Compare(s, i, word, 0, word.Length, true) == 0
+                && (i == 0 || !char.IsLetterOrDigit(s[i - 1]))
+                && (i + word.Length == s.Length || !char.IsLetterOrDigit(s[i + word.Length])));
+        }
+
+        // The first index from i where at holds, outside literals and parentheses, or -1.
+        static int TopLevel(string s, int i, Func<int, bool> at)
         {
             int depth = 0;
             bool quoted = false;
@@ -236,30 +249,7 @@ CREATE TABLE TenderEntry (ID INTEGER PRIMARY KEY AUTOINCREMENT, TransactionNumbe
                     depth++;
                 else if (c == ')')
                     depth--;
-                else if (depth == 0 && char.IsWhiteSpace(c))
-                    return i;
-            }
-            return i;
-        }
-
-        static int TopLevel(string s, string word)
-        {
-            int depth = 0;
-            bool quoted = false;
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '\'')
-                    quoted = !quoted;
-                else if (quoted)
-                    continue;
-                else if (c == '(')
-                    depth++;
-                else if (c == ')')
-                    depth--;
-                else if (depth == 0 && string.Compare(s, i, word, 0, word.Length, true) == 0
-                    && (i == 0 || !char.IsLetterOrDigit(s[i - 1]))
-                    && (i + word.Length == s.Length || !char.IsLetterOrDigit(s[i + word.Length])))
+                else if (depth == 0 && at(i))
                     return i;
             }
             return -1;
