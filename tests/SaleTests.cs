@@ -60,8 +60,10 @@ namespace Tests
             Assert.Contains("Cannot activate more than 10 cards per line", windows[0]);
 
             result = true;
-            Ui.Drive(() => result = new TenderBegin().Process(Sale(session, new POS.Entry("GIVEXACT", 10m, 1))), f => Ui.Click(f, "btnCancel"));
+            Sale(session, new POS.Entry("GIVEXACT", 10m, 1)).Transaction.Entries.All[0].Comment = "1001" + NL;
+            Ui.Drive(() => result = new TenderBegin().Process(session), f => Ui.Click(f, "btnCancel"));
             Assert.False(result);
+            Assert.Equal("1001" + NL, session.Transaction.Entries.All[0].Comment);
         }
 
         [Fact]

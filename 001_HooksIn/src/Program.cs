@@ -132,6 +132,11 @@ namespace HooksIn
 			}
 
 	        RegistryKey hkHooks = hkSOFTWARE.OpenSubKey("Hooks", true);
+			if (hkHooks == null)
+			{
+				System.Windows.Forms.MessageBox.Show("There appears to be a problem in the registry. Cannot load registry settings. (Hooks)");
+				return;
+			}
             int iHooks = Convert.ToInt32((string) hkHooks.GetValue("Count"));
 
 	        bool bHookedIn = false;

@@ -694,6 +694,7 @@ namespace QSRulesInterface
         public QSTransactionEntry(QSTransactionEntries qstes, int i)
         {
             thisTEs = qstes;
+            thisQS = qstes.thisQS;
             transactionEntry = QSSession.Get(qstes.transactionEntries, "Element", new object[] { i });            
         }
 
@@ -736,7 +737,7 @@ namespace QSRulesInterface
 
         public void SetTaxChangeReasonCode(QSTaxChangeReasonCode qtCRC)
         {
-            QSSession.Exec(transactionEntry, "TaxChangeReasonCode", new object[] { qtCRC.oTCRC });
+            QSSession.Set(transactionEntry, "TaxChangeReasonCode", new object[] { qtCRC.oTCRC });
         }
 
         public void SetTaxChangeReasonCode(string sReasonCode)

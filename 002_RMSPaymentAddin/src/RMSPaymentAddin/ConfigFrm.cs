@@ -268,9 +268,20 @@ namespace RMSPaymentAddin
                     InitOfflineSettings(conn);
                 }
 
+                if (nudSessionVar1.Value == nudSessionVar2.Value)
+                {
+                    MessageBox.Show("The session variables cannot have the same number", PaymentBridge.AddinName);
+                    return;
+                }
+
+                if (nudPrinterWidth.Value == 0 || nudPrinterWidth2.Value == 0 || nudReceiptWidth.Value == 0)
+                {
+                    MessageBox.Show("Width must be greater than 0", PaymentBridge.AddinName);
+                    return;
+                }
+
                 if (rbCOM.Checked)
                 {
-                    SetRSetting(conn, "Use COM Port", "true");
                     if (chkAutoDetect.Checked)
                     {
                         btnDetect_Click(sender, e);
@@ -290,11 +301,7 @@ namespace RMSPaymentAddin
                         MessageBox.Show("COM Port must be numeric", PaymentBridge.AddinName);
                         return;
                     }
-                    if (nudPrinterWidth.Value == 0 || nudPrinterWidth2.Value == 0 || nudReceiptWidth.Value == 0)
-                    {
-                        MessageBox.Show("Width must be greater than 0", PaymentBridge.AddinName);
-                        return;
-                    }
+                    SetRSetting(conn, "Use COM Port", "true");
                     SetRSetting(conn, "Auto Detect", chkAutoDetect.Checked.ToString().ToLower());
                     SetRSetting(conn, "PINPad COM Port", tbCOMPort.Text);
                     SetRSetting(conn, "PINPad Baud Rate", (string)cbBaudRate.SelectedItem);
@@ -304,8 +311,6 @@ namespace RMSPaymentAddin
                 }
                 else if (rbEthernet.Checked)
                 {
-                    SetRSetting(conn, "Use COM Port", "false");
-
                     if (tbIPAddress.Text == "" || tbPort.Text == "")
                     {
                         MessageBox.Show("Must fill in all fields", PaymentBridge.AddinName);
@@ -339,14 +344,9 @@ namespace RMSPaymentAddin
                         MessageBox.Show("Port must be numeric", PaymentBridge.AddinName);
                         return;
                     }
+                    SetRSetting(conn, "Use COM Port", "false");
                     SetRSetting(conn, "PINPad Port", tbPort.Text);
                     SetRSetting(conn, "PINPad IP", tbIPAddress.Text);
-                }
-
-                if (nudSessionVar1.Value == nudSessionVar2.Value)
-                {
-                    MessageBox.Show("The session variables cannot have the same number", PaymentBridge.AddinName);
-                    return;
                 }
 
                 SetRSetting(conn, "Bold Printer Text (1)", chkBold.Checked.ToString().ToLower());
@@ -367,6 +367,11 @@ namespace RMSPaymentAddin
             {
                 MessageBox.Show("There was an error:\n" + ex.Message, PaymentBridge.AddinName);
                 return;
+            }
+            finally
+            {
+                if (conn != null)
+                    conn.Close();
             }
 
             Cursor.Current = Cursors.Default;

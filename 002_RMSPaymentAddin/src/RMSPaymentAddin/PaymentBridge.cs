@@ -29,6 +29,7 @@ namespace RMSPaymentAddin
                 PaymentBridgeFrm pb = new PaymentBridgeFrm();
                 pb.qs = qs;
                 pb.ShowDialog();
+                pb.Dispose();
                 // Sent after the dialog closes, moving focus on in the POS window.
                 SendKeys.Send("{TAB}");
             }

@@ -255,10 +255,18 @@ namespace RMSPaymentAddin
             ipp = new IngenicoPinpad(qs, iIppTimeout);
 
             if (ipp.Response.TransactionStatus == "FAIL")
+            {
+                Cursor.Current = Cursors.Default;
+                panel1.Visible = false;
                 return;
+            }
 
             if (!ipp.ReadXML())
+            {
+                Cursor.Current = Cursors.Default;
+                panel1.Visible = false;
                 return;
+            }
             
             // Fix the fucking label
             label1.Text += Environment.NewLine;
@@ -298,6 +306,8 @@ namespace RMSPaymentAddin
                     MessageBox.Show("An error occurred: " + sErrorMessage, PaymentBridge.AddinName);
                 else
                     MessageBox.Show("An error occurred communicating with the PIN Pad.", PaymentBridge.AddinName);
+                Cursor.Current = Cursors.Default;
+                panel1.Visible = false;
                 return;
             }
             if (ipp.Response.TransactionStatus == "Approved")
@@ -546,10 +556,18 @@ namespace RMSPaymentAddin
             ipp = new IngenicoPinpad(qs);
 
             if (ipp.Response.TransactionStatus == "FAIL")
+            {
+                Cursor.Current = Cursors.Default;
+                panel1.Visible = false;
                 return;
+            }
 
             if (!ipp.ReadXML())
+            {
+                Cursor.Current = Cursors.Default;
+                panel1.Visible = false;
                 return;
+            }
             
             // Fix the fucking label
             label1.Text += Environment.NewLine;
@@ -571,6 +589,8 @@ namespace RMSPaymentAddin
                     MessageBox.Show("An error occurred: " + sErrorMessage, PaymentBridge.AddinName);
                 else
                     MessageBox.Show("An error occurred communicating with the PIN Pad.", PaymentBridge.AddinName);
+                Cursor.Current = Cursors.Default;
+                panel1.Visible = false;
                 return;
             }
             // An empty status still counts as a completed reprint, and the receipt is printed

@@ -86,6 +86,7 @@ namespace RMSPaymentAddin
                             // line's comment keeps its previous value.
                             if (givexNumberFrm.ShowDialog() != DialogResult.OK)
                             {
+                                givexNumberFrm.Dispose();
                                 retValue = false;
                                 break;
                             }
@@ -102,6 +103,7 @@ namespace RMSPaymentAddin
                                     break;
                                 }
                             }
+                            givexNumberFrm.Dispose();
 
                             // The inner break only leaves the while loop; this leaves the per-card
                             // loop.
@@ -117,7 +119,8 @@ namespace RMSPaymentAddin
 
                         // Replaces the stored numbers with one per line, each followed by a
                         // newline, and it is read back through ParseComment next time.
-                        entry.Comment = newNumber;
+                        if (retValue == null)
+                            entry.Comment = newNumber;
                     }
 
                     // Stops scanning the remaining lines after a cancel.
