@@ -139,8 +139,8 @@ namespace HooksIn
 			}
             int iHooks = Convert.ToInt32((string) hkHooks.GetValue("Count"));
 
-	        bool bHookedIn = false;
-            bool bStartInHookedIn = false;
+	        bool bTenderEndHookedIn = false;
+            bool bStartPOSHookedIn = false;
             bool bPrintReceiptHookedIn = false;
             bool bTenderBeginHookedIn = false;
 
@@ -156,11 +156,11 @@ namespace HooksIn
                 // One caption can match only one hook type, so the else-if chain loses nothing.
                 if (IsHookIn(sCaption, HookType.TenderEnd))
                 {
-                    bHookedIn = true;
+                    bTenderEndHookedIn = true;
                 }
                 else if (IsHookIn(sCaption, HookType.StartPOS))
                 {
-                    bStartInHookedIn = true;
+                    bStartPOSHookedIn = true;
                 }
                 else if (IsHookIn(sCaption, HookType.PrintReceipt))
                 {
@@ -172,14 +172,14 @@ namespace HooksIn
                 }
 			}
 
-            if (!bHookedIn)
+            if (!bTenderEndHookedIn)
             {
                 // The post-increment passes the current count as the new key number, then advances
                 // it, e.g. Count 12 adds "012" and leaves 13.
                 HookIn(hkHooks, HookType.TenderEnd, iHooks++);
             }
 
-            if (!bStartInHookedIn)
+            if (!bStartPOSHookedIn)
             {
                 HookIn(hkHooks, HookType.StartPOS, iHooks++);
             }

@@ -556,7 +556,7 @@ namespace QSRulesInterface
 
         private List<QSTransactionEntry> GetTagBehinds(QSTransactionEntry entry)
         {
-            List<QSTransactionEntry> QuicklyRecentedEntries = new List<QSTransactionEntry>();
+            List<QSTransactionEntry> RecentEntries = new List<QSTransactionEntry>();
             QSTransactionEntry TagBehindEntry = entry.TagBehindEntry;
             TagAlongCount++;
             if (TagBehindEntry != null)
@@ -564,11 +564,11 @@ namespace QSRulesInterface
                 if (Entries.Count > TagAlongCount)
                 {
                     QSTransactionEntry RecentEntry = Entries.GetEntry(Entries.Count - TagAlongCount);
-                    QuicklyRecentedEntries = GetTagBehinds(RecentEntry);
+                    RecentEntries = GetTagBehinds(RecentEntry);
                 }
             }
-            QuicklyRecentedEntries.Add(entry);
-            return QuicklyRecentedEntries;
+            RecentEntries.Add(entry);
+            return RecentEntries;
         }
 
     }

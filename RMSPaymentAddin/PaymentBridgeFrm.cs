@@ -284,18 +284,12 @@ namespace RMSPaymentAddin
 
         /// <summary>
         /// Runs on the worker thread and must not touch controls. The error text is handed over
-        /// through a field because an out value can't leave DoWork; the completed handler reads it
-        /// on the UI thread.
+        /// through a field, which the completed handler reads on the UI thread.
         /// </summary>
         private void Process(object sender, DoWorkEventArgs e)
         {
-            string sErrorMessage2 = "";
-
             e.Result = ipp.SendCommand(ipp.CodeOf("TransactionType", (string)e.Argument),
-                new List<DataPacket>(), out sErrorMessage2, bwrker);
-
-            sErrorMessage = sErrorMessage2;
-
+                new List<DataPacket>(), out sErrorMessage, bwrker);
         }
 
         private void SettlementDone(object sender, RunWorkerCompletedEventArgs e)

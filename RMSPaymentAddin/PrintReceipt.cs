@@ -34,13 +34,13 @@ namespace RMSPaymentAddin
                         totalTendersIn = totalTendersIn + tender.AmountIn;
                         totalTendersOut = totalTendersOut + tender.AmountOut;
 
-                        string tenderCodeCode = tender.Code.ToUpper();
+                        string tenderCode = tender.Code.ToUpper();
 
-                        if (IngenicoPinpad.IsPaymentBridgeCode(tenderCodeCode))
+                        if (IngenicoPinpad.IsPaymentBridgeCode(tenderCode))
                         {
                             // Update the State and approval code from the AccountHolder field
 
-                            if (tenderCodeCode == "PB-GC")
+                            if (tenderCode == "PB-GC")
                                 continue;
 
                             string AccountHolder = tender.AccountHolder;
@@ -101,7 +101,7 @@ namespace RMSPaymentAddin
 
                     // The Givex variable is cleared only when the transaction holds no activate or
                     // increment lines.
-                    if (PreProcess() == false)
+                    if (HasGivexEntries() == false)
                     {
                         int varNum3 = 0;
 
@@ -133,7 +133,7 @@ namespace RMSPaymentAddin
         /// Returns true if any line is a GIVEXACT or GIVEXINC item; on error it returns false,
         /// which lets the caller clear the Givex variable.
         /// </summary>
-        private bool PreProcess()
+        private bool HasGivexEntries()
         {
             bool retValue = true;
 

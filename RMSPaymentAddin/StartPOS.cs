@@ -31,7 +31,7 @@ namespace RMSPaymentAddin
             {
                 // The gift-card button is installed only when Givex.txt sits in the same folder as
                 // this assembly; its contents are never read.
-                bool isGivx = File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + 
+                bool isGivex = File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + 
                     "\\Givex.txt");
                 // The session wrapper is kept in a field and used for every query below.
                 qs = new QSRulesInterface.QSSession(session, "RMSPaymentAddinSettings");                
@@ -77,7 +77,7 @@ namespace RMSPaymentAddin
                 r2.Close();
                 // Needs both an absent button and the marker file; removing the file later never
                 // deletes a button already installed.
-                if (addedButton && isGivx)
+                if (addedButton && isGivex)
                 {
                     // Same numbering rule as above, evaluated after the first insert, so on a
                     // fresh table the payment button gets 1 and the gift-card button 2. UseMask is
